@@ -3,6 +3,12 @@ using UnityEngine;
 
 [Serializable]
 public partial class ExampleBoo : MonoBehaviour {
+	public int posY;
+	public int width;
+	public int height;
+	public int padding;
+	public string text;
+	
 	public ExampleBoo() {
 		posY = 250;
 		width = 180;
