@@ -72,6 +72,7 @@ public class vp_FPShotgunReloader : vp_FPWeaponReloader {
         } else if (m_HaveReload1Anims) {
             
             if (m_ComingFromReload2) {
+                m_Player.Reload.AutoDuration = AnimationReload.length;
                 m_Weapon.WeaponModel.GetComponent<Animation>().CrossFade(AnimationReload.name);
                 PlayReloadSound(AnimationReload);
                 m_ComingFromReload2 =false;
