@@ -21,8 +21,10 @@ public static class vp_Timer {
 
     public static void In(float delay, Action callback, Handle handle = null) {
         Event e = new Event { Due = Time.time + delay, Callback = callback };
-        handle?.Cancel();
-        if (handle != null) handle.m_Event = e;
+        if (handle != null) {
+            handle.Cancel();
+            handle.m_Event = e;
+        }
         m_Events.Add(e);
     }
 
