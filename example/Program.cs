@@ -13,7 +13,7 @@ public static class Program {
     static Animation m_Model;
     static List<Component> m_Components;
 
-    public static void Build(int loaded, bool inventory) {
+    public static void Build(int loaded, bool inventory, bool shortClips = true) {
         Time.time = 0;
         vp_Timer.Clear();
         Screen.width = 800;
@@ -35,9 +35,11 @@ public static class Program {
         Clip("firepump", 0.5f);
         vp_FPShotgunReloader reloader = Add<vp_FPShotgunReloader>(shotgun);
         reloader.SoundReload = new AudioClip { name = "shell" };
-        reloader.AnimationReloadFadeIn = Clip("reload_in", 0.3f);
-        reloader.AnimationReload = Clip("reload", 0.5f, WrapMode.Loop);
-        reloader.AnimationReloadFadeOut = Clip("reload_out", 0.3f);
+        if (shortClips) {
+            reloader.AnimationReloadFadeIn = Clip("reload_in", 0.3f);
+            reloader.AnimationReload = Clip("reload", 0.5f, WrapMode.Loop);
+            reloader.AnimationReloadFadeOut = Clip("reload_out", 0.3f);
+        }
         reloader.AnimationReloadFadeIn2 = Clip("reload2_in", 0.4f);
         reloader.AnimationReload2 = Clip("reload2", 0.6f, WrapMode.Loop);
         reloader.AnimationReloadFadeOut2 = Clip("reload2_out", 0.4f);
@@ -74,7 +76,8 @@ public static class Program {
     }
 
     public static void Main(string[] args) {
-        Build((args.Length > 0) ? int.Parse(args[0]) : 2, !((args.Length > 1) && (args[1] == "noinventory")));
+        string option = (args.Length > 1) ? args[1] : "";
+        Build((args.Length > 0) ? int.Parse(args[0]) : 2, option != "noinventory", option != "longonly");
         for (string line; (line = Console.ReadLine()) != null; ) {
             string[] words = line.Trim().Split(' ', 2);
             string argument = (words.Length > 1) ? words[1] : "";

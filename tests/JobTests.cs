@@ -79,6 +79,19 @@ public class JobTests {
     }
 
     [Fact]
+    public void FireStopsALongReloadWithoutSingleShellClipsAndLaterReloadsGoOn() {
+        Program.Build(0, true, false);
+        Player.Reload.TryStart();
+        Program.Wait(0.5f);
+        Assert.False(Player.Attack.TryStart());
+        Program.Wait(1);
+        Assert.Equal((0, 1), (Inventory.Loaded, Count("fire")));
+        Player.Reload.TryStart();
+        Program.Wait(4.5f);
+        Assert.Equal(6, Inventory.Loaded);
+    }
+
+    [Fact]
     public void WeaponSwitchPosesTheModelAndKeepsItsDefaultClip() {
         Program.Build(2, true);
         Player.SetWeapon.Start();

@@ -175,19 +175,19 @@ public class vp_FPShotgunReloader : vp_FPWeaponReloader {
         
         if (m_HaveReload1Anims) {
             m_Weapon.WeaponModel.GetComponent<Animation>().CrossFade(AnimationReloadFadeOut.name);
-            vp_Timer.In(AnimationReloadFadeOut.length, delegate() { 
-                    
-                if (m_FireWhenDoneReloading) {
-                    if (m_Player.Attack.TryStart()) {
-                        m_Player.Attack.Start(0.1f);  
-                    }
-                }
-                // The flags are cleared only once the fade-out has finished, so a fire request
-                // made during the fade-out is still honoured.
-                m_AbortReload = false;
-                m_FireWhenDoneReloading = false;
-            });  
         }
+        vp_Timer.In(m_HaveReload1Anims ? AnimationReloadFadeOut.length : 0, delegate() { 
+                
+            if (m_FireWhenDoneReloading) {
+                if (m_Player.Attack.TryStart()) {
+                    m_Player.Attack.Start(0.1f);  
+                }
+            }
+            // The flags are cleared only once the fade-out, if any, has finished, so a fire request
+            // made during the fade-out is still honoured.
+            m_AbortReload = false;
+            m_FireWhenDoneReloading = false;
+        });  
     }
     
     /// <summary>
