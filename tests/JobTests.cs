@@ -99,6 +99,13 @@ public class JobTests {
         Assert.Equal(1, Count("play firepump"));
         Assert.Equal(1, Count("pose firepump at 0"));
         Assert.Equal("idle", Player.GetComponentInChildren<vp_FPWeapon>().WeaponModel.GetComponent<Animation>().clip.name);
+        // A model without a "firepump" clip keeps its default clip.
+        GameObject bare = new GameObject("Bare");
+        bare.AddComponent<Animation>().clip = new AnimationClip { name = "idle" };
+        Player.GetComponentInChildren<vp_FPWeapon>().WeaponModel = bare;
+        Player.SetWeapon.Start();
+        Player.SetWeapon.Stop();
+        Assert.Equal("idle", bare.GetComponent<Animation>().clip.name);
     }
 
     [Fact]

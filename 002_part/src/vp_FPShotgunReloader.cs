@@ -249,7 +249,7 @@ public class vp_FPShotgunReloader : vp_FPWeaponReloader {
         AnimationClip tmp = m_Weapon.WeaponModel.GetComponent<Animation>().clip;
         // Temporarily make "firepump" the default clip and sample its first frame, so the model is
         // posed at its start. The original default clip is restored afterwards.
-        m_Weapon.WeaponModel.GetComponent<Animation>().clip = m_Weapon.WeaponModel.GetComponent<Animation>()["firepump"].clip;
+        m_Weapon.WeaponModel.GetComponent<Animation>().clip = m_Weapon.WeaponModel.GetComponent<Animation>()["firepump"]?.clip;
         
         if (m_Weapon.WeaponModel.GetComponent<Animation>().clip != null) {
             m_Weapon.WeaponModel.GetComponent<Animation>().Rewind();
