@@ -15,7 +15,6 @@ public partial class ExampleBoo : MonoBehaviour {
 		height = 20;
 		padding = 10;
 		text = "Boo Text";
-		return;
 	}
 	
 	public void OnGUI() {
@@ -28,6 +27,5 @@ public partial class ExampleBoo : MonoBehaviour {
 		// lost.
 		text = GUI.TextField(rect, text);
 		rect.y += (rect.height + padding);
-		return;
 	}
 }
